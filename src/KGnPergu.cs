@@ -1,0 +1,490 @@
+using System;
+using System.Timers;
+using System.Net.NetworkInformation;
+using Midas;
+using System.ServiceModel;
+using KactusDiscovery;
+using KGnPerguBD.ServiceReference;
+using System.Runtime.InteropServices;
+
+namespace KGnPerguBD
+{
+    [ComVisible(true), Guid("44F47D9E-4DCA-4D69-A137-2C1DB8988BDE"),
+    ClassInterface(ClassInterfaceType.AutoDual), ProgId("KGnPerguBD.KGnPergu")]
+    public class KGnPergu : IKGnPergu, IAppServer, IDisposable
+    {
+        private IKGnPerguWCF com;
+        private object g_data_in;
+        private object g_data_out;
+        private string g_Txterror;
+        private string g_valueA;
+        private string g_valueB;
+        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+
+        public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
+        {
+            try
+            {
+                object res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                return res == null ? DBNull.Value : res;
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                object res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                return res == null ? DBNull.Value : res;
+            }
+            catch (TimeoutException)
+            {
+                this.InicializaServer();
+                object res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                return res == null ? DBNull.Value : res;
+            }
+            catch (Exception ex)
+            {
+                throw new COMException(ex.GetType().FullName + ex.Message);
+            }
+        }
+
+        public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
+        {
+            if (CommandText == null) CommandText = "";
+            if (Params is DBNull) Params = "";
+            
+            object[] parameters;
+            if (Params is object[] && !(Params is DBNull))
+                parameters = (object[])Params;
+            else
+                parameters = new object[] { Params };
+
+            try
+            {
+                object res = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref parameters, ref OwnerData);
+                Params = "";
+                return res;
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                object res = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref parameters, ref OwnerData);
+                Params = "";
+                return res;
+            }
+            catch (TimeoutException)
+            {
+                this.InicializaServer();
+                object res = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref parameters, ref OwnerData);
+                Params = "";
+                return res;
+            }
+            catch (Exception ex)
+            {
+                throw new COMException(ex.GetType().FullName + ex.Message);
+            }
+        }
+
+        public object AS_DataRequest(string ProviderName, object Data)
+        {
+            object[] arguments;
+            if (!(Data is DBNull))
+                arguments = (object[])Data;
+            else
+                arguments = new object[] { "" };
+
+            try
+            {
+                return com.AS_DataRequest(ProviderName, arguments);
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                return com.AS_DataRequest(ProviderName, arguments);
+            }
+            catch (TimeoutException ex)
+            {
+                throw new COMException(ex.GetType().FullName + Message);
+            }
+            catch (Exception ex)
+            {
+                throw new COMException(ex.GetType().FullName + ex.Message);
+            }
+        }
+
+        public object AS_GetProviderNames()
+        {
+            try
+            {
+                return com.AS_GetProviderNames();
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                return com.AS_GetProviderNames();
+            }
+            catch (TimeoutException ex)
+            {
+                throw new COMException(ex.GetType().FullName + Message);
+            }
+            catch (Exception ex)
+            {
+                throw new COMException(ex.GetType().FullName + ex.Message);
+            }
+        }
+
+        public object AS_GetParams(string ProviderName, ref object OwnerData)
+        {
+            try
+            {
+                return com.AS_GetParams(ProviderName, ref OwnerData);
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                return com.AS_GetParams(ProviderName, ref OwnerData);
+            }
+            catch (TimeoutException ex)
+            {
+                throw new COMException(ex.GetType().FullName + Message);
+            }
+            catch (Exception ex)
+            {
+                throw new COMException(ex.GetType().FullName + ex.Message);
+            }
+        }
+
+        public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
+        {
+            try
+            {
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+            }
+            catch (TimeoutException ex)
+            {
+                throw new COMException(ex.GetType().FullName + Message);
+            }
+            catch (Exception ex)
+            {
+                throw new COMException(ex.GetType().FullName + ex.Message);
+            }
+        }
+
+        public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
+        {
+            try
+            {
+                com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (TimeoutException ex)
+            {
+                throw new COMException(ex.GetType().FullName + Message);
+            }
+            catch (Exception ex)
+            {
+                throw new COMException(ex.GetType().FullName + ex.Message);
+            }
+        }
+
+        public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
+        {
+            try
+            {
+                this.g_data_in = p_data_in;
+                object[] array = (object[])p_data_in;
+                object[] array2;
+                int result = this.com.ProgramLogin(array, out array2, out p_txtError);
+                p_data_out = array2;
+                return result;
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException ex2)
+            {
+                p_data_out = 0;
+                p_txtError = ex2.Message;
+                return 0;
+            }
+            catch (TimeoutException ex3)
+            {
+                p_data_out = 0;
+                p_txtError = ex3.Message;
+                return 0;
+            }
+            catch (Exception ex4)
+            {
+                throw new COMException(ex4.Message);
+            }
+        }
+
+        public int Generic(object pDataIN, out object pDataOUT)
+        {
+            object[] array;
+            if (pDataIN is DBNull)
+            {
+                array = new object[] { "" };
+            }
+            else
+            {
+                array = (object[])pDataIN;
+            }
+            try
+            {
+                object[] array2;
+                int result = this.com.Generic(array, out array2);
+                pDataOUT = array2;
+                return result;
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException ex2)
+            {
+                throw new COMException(ex2.GetType().FullName + this.Message);
+            }
+            catch (TimeoutException ex3)
+            {
+                throw new COMException(ex3.GetType().FullName + this.Message);
+            }
+            catch (Exception ex4)
+            {
+                throw new COMException(ex4.GetType().FullName + ex4.Message);
+            }
+        }
+
+        public DateTime BuscarFechaServidor()
+        {
+            try
+            {
+                return this.com.BuscarFechaServidor();
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException ex2)
+            {
+                throw new COMException(ex2.GetType().FullName + "  " + this.Message);
+            }
+            catch (TimeoutException ex3)
+            {
+                throw new COMException(ex3.GetType().FullName + "  " + this.Message);
+            }
+            catch (Exception ex4)
+            {
+                throw new COMException(ex4.GetType().FullName + "  " + ex4.Message);
+            }
+        }
+
+        public void ActualizarSalidas(string pStCodProg)
+        {
+            try
+            {
+                this.com.ActualizarSalidas(pStCodProg);
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException ex2)
+            {
+                throw new COMException(ex2.GetType().FullName + "  " + this.Message);
+            }
+            catch (TimeoutException ex3)
+            {
+                throw new COMException(ex3.GetType().FullName + "  " + this.Message);
+            }
+            catch (Exception ex4)
+            {
+                throw new COMException(ex4.GetType().FullName + "  " + ex4.Message);
+            }
+        }
+
+        public void BuscarPathProgramaArreglo(object pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object pDataOUT)
+        {
+            try
+            {
+                object[] array = (object[])pArrPrograma;
+                object[] array2;
+                this.com.BuscarPathProgramaArreglo(array, pStParams, pStTipUsua, pStCodUsua, out array2);
+                pDataOUT = array2;
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException ex2)
+            {
+                throw new COMException(ex2.GetType().FullName + "  " + this.Message);
+            }
+            catch (TimeoutException ex3)
+            {
+                throw new COMException(ex3.GetType().FullName + "  " + this.Message);
+            }
+            catch (Exception ex4)
+            {
+                throw new COMException(ex4.GetType().FullName + "  " + ex4.Message);
+            }
+        }
+
+        public int GenerarRMT(object pDataIN)
+        {
+            try
+            {
+                object[] array = (object[])pDataIN;
+                int num = this.com.GenerarRMT(array);
+                return num;
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException ex2)
+            {
+                throw new COMException(ex2.GetType().FullName + "  " + this.Message);
+            }
+            catch (TimeoutException ex3)
+            {
+                throw new COMException(ex3.GetType().FullName + "  " + this.Message);
+            }
+            catch (Exception ex4)
+            {
+                throw new COMException(ex4.GetType().FullName + "  " + ex4.Message);
+            }
+        }
+
+        public void AsignaEmpresa(object pDataIN)
+        {
+            try
+            {
+                object[] array = (object[])pDataIN;
+                this.com.AsignaEmpresa(array);
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException ex2)
+            {
+                throw new COMException(ex2.GetType().FullName + "  " + this.Message);
+            }
+            catch (TimeoutException ex3)
+            {
+                throw new COMException(ex3.GetType().FullName + "  " + this.Message);
+            }
+            catch (Exception ex4)
+            {
+                throw new COMException(ex4.GetType().FullName + "  " + ex4.Message);
+            }
+        }
+
+        public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
+        {
+            try
+            {
+                object[] array = (object[])pDataIN;
+                object[] array2;
+                int num = this.com.EjecutarSQL(array, out array2, out pStError);
+                pDataOUT = array2;
+                return num;
+            }
+            catch (FaultException ex)
+            {
+                throw new COMException(ex.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                object[] array3 = (object[])pDataIN;
+                object[] array4;
+                int result = this.com.EjecutarSQL(array3, out array4, out pStError);
+                pDataOUT = array4;
+                return result;
+            }
+            catch (TimeoutException)
+            {
+                this.InicializaServer();
+                object[] array5 = (object[])pDataIN;
+                object[] array6;
+                int result2 = this.com.EjecutarSQL(array5, out array6, out pStError);
+                pDataOUT = array6;
+                return result2;
+            }
+            catch (Exception ex4)
+            {
+                throw new COMException(ex4.GetType().FullName + "  " + ex4.Message);
+            }
+        }
+
+        private void InicializaServer()
+        {
+            this.Set_Appserver(g_valueA, g_valueB);
+            if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
+            {
+                throw new COMException(this.g_Txterror);
+            }
+        }
+
+        public void Set_Appserver(string valueA, string valueB)
+        {
+            g_valueA = valueA;
+            g_valueB = valueB;
+            com = new ServiceWrapper<IKGnPerguWCF>(valueA, valueB).Channel;
+        }
+
+        private void OnChannelFaulted(object sender, EventArgs e)
+        {
+        }
+
+        public void Dispose()
+        {
+            if (this.com != null)
+            {
+                if (((IClientChannel)this.com).State == CommunicationState.Faulted)
+                {
+                    ((IClientChannel)this.com).Abort();
+                    return;
+                }
+                ((ICommunicationObject)((IClientChannel)this.com)).Close();
+            }
+        }
+    }
+}
