@@ -38,11 +38,10 @@ namespace KGnPerguBD
                 object res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return res == null ? DBNull.Value : res;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 this.InicializaServer();
-                object res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return res == null ? DBNull.Value : res;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -439,14 +438,10 @@ namespace KGnPerguBD
                 pDataOUT = array4;
                 return result;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex3)
             {
                 this.InicializaServer();
-                object[] array5 = (object[])pDataIN;
-                object[] array6;
-                int result2 = this.com.EjecutarSQL(array5, out array6, out pStError);
-                pDataOUT = array6;
-                return result2;
+                throw new COMException(ex3.GetType().FullName + "  " + this.Message);
             }
             catch (Exception ex4)
             {

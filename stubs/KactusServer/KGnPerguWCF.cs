@@ -20,7 +20,7 @@ namespace KactusServer
         public static ServiceHost Abrir(int puerto)
         {
             ServiceHost host = new ServiceHost(typeof(KGnPerguWCF));
-            host.AddServiceEndpoint(typeof(IKGnPerguWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/IKGnPerguWCF");
+            host.AddServiceEndpoint(typeof(IKGnPerguWCF), new NetTcpBinding(), "net.tcp://localhost:" + puerto + "/IKGnPerguWCF");
             host.Open();
             return host;
         }

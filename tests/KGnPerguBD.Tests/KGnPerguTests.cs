@@ -136,10 +136,16 @@ namespace KGnPerguBD.Tests
             int recs;
             object parametros = DBNull.Value;
             Assert.Equal(Paquete("1;Ana\n2;Luis"), kgn.AS_GetRecords("reinicio", -1, out recs, 0, "", ref parametros, ref dueno));
+            // Mono reports the lost connection as a timeout: the call may have run, so it is not sent again.
             Reiniciar();
             object datos;
             string error;
+            Assert.StartsWith(typeof(TimeoutException).FullName, Assert.Throws<COMException>(() => kgn.EjecutarSQL(new object[] { "select 1" }, out datos, out error)).Message);
             Assert.Equal(0, kgn.EjecutarSQL(new object[] { "select 1" }, out datos, out error));
+            Reiniciar();
+            int errores;
+            Assert.Throws<COMException>(() => kgn.AS_ApplyUpdates("reinicio", Paquete("3;Eva"), 0, out errores, ref dueno));
+            Assert.Equal(Paquete("1;Ana\n2;Luis"), kgn.AS_GetRecords("reinicio", -1, out recs, 0, "", ref parametros, ref dueno));
             Assert.Equal(1, Ingresar("", out datos, out error));
             Reiniciar();
             Assert.Equal("Usuario o clave no válidos", Assert.Throws<COMException>(() => kgn.AS_GetRecords("reinicio", -1, out recs, 0, "", ref parametros, ref dueno)).Message);
