@@ -7,7 +7,7 @@ namespace KGnPerguBD
     [ComVisible(true), Guid("CFC653A4-C52D-4D54-B129-87F754E1B4E2")]
     public interface IKGnPergu
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string puerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
