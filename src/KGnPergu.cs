@@ -225,10 +225,9 @@ namespace KGnPerguBD
             try
             {
                 this.g_data_in = p_data_in;
-                object[] array = (object[])p_data_in;
-                object[] array2;
-                int result = this.com.ProgramLogin(array, out array2, out p_txtError);
-                p_data_out = array2;
+                object[] dataOut;
+                int result = this.com.ProgramLogin((object[])p_data_in, out dataOut, out p_txtError);
+                p_data_out = dataOut;
                 return result;
             }
             catch (FaultException ex)
@@ -255,20 +254,20 @@ namespace KGnPerguBD
 
         public int Generic(object pDataIN, out object pDataOUT)
         {
-            object[] array;
+            object[] dataIn;
             if (pDataIN is DBNull)
             {
-                array = new object[] { "" };
+                dataIn = new object[] { "" };
             }
             else
             {
-                array = (object[])pDataIN;
+                dataIn = (object[])pDataIN;
             }
             try
             {
-                object[] array2;
-                int result = this.com.Generic(array, out array2);
-                pDataOUT = array2;
+                object[] dataOut;
+                int result = this.com.Generic(dataIn, out dataOut);
+                pDataOUT = dataOut;
                 return result;
             }
             catch (FaultException ex)
@@ -341,10 +340,9 @@ namespace KGnPerguBD
         {
             try
             {
-                object[] array = (object[])pArrPrograma;
-                object[] array2;
-                this.com.BuscarPathProgramaArreglo(array, pStParams, pStTipUsua, pStCodUsua, out array2);
-                pDataOUT = array2;
+                object[] dataOut;
+                this.com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out dataOut);
+                pDataOUT = dataOut;
             }
             catch (FaultException ex)
             {
@@ -368,9 +366,7 @@ namespace KGnPerguBD
         {
             try
             {
-                object[] array = (object[])pDataIN;
-                int num = this.com.GenerarRMT(array);
-                return num;
+                return this.com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -394,8 +390,7 @@ namespace KGnPerguBD
         {
             try
             {
-                object[] array = (object[])pDataIN;
-                this.com.AsignaEmpresa(array);
+                this.com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -419,11 +414,10 @@ namespace KGnPerguBD
         {
             try
             {
-                object[] array = (object[])pDataIN;
-                object[] array2;
-                int num = this.com.EjecutarSQL(array, out array2, out pStError);
-                pDataOUT = array2;
-                return num;
+                object[] dataOut;
+                int result = this.com.EjecutarSQL((object[])pDataIN, out dataOut, out pStError);
+                pDataOUT = dataOut;
+                return result;
             }
             catch (FaultException ex)
             {
@@ -432,10 +426,9 @@ namespace KGnPerguBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object[] array3 = (object[])pDataIN;
-                object[] array4;
-                int result = this.com.EjecutarSQL(array3, out array4, out pStError);
-                pDataOUT = array4;
+                object[] dataOut;
+                int result = this.com.EjecutarSQL((object[])pDataIN, out dataOut, out pStError);
+                pDataOUT = dataOut;
                 return result;
             }
             catch (TimeoutException ex3)
@@ -478,7 +471,7 @@ namespace KGnPerguBD
                     ((IClientChannel)this.com).Abort();
                     return;
                 }
-                ((ICommunicationObject)((IClientChannel)this.com)).Close();
+                ((IClientChannel)this.com).Close();
             }
         }
     }
